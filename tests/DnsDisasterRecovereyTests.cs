@@ -30,6 +30,23 @@ namespace SebWindowsServiceWCF.Tests
             return JsonNode.Parse(File.ReadAllText(adaptersFile))["Win32_NetworkAdapterConfiguration"][index];
         }
 
+        /// <summary>
+        /// Restores with PATH set as given, so net and ipconfig are found or not, then puts PATH back.
+        /// </summary>
+        private static void RestoreWithPath(string searchPath)
+        {
+            string path = Environment.GetEnvironmentVariable("PATH");
+            Environment.SetEnvironmentVariable("PATH", searchPath);
+            try
+            {
+                dnsDisasterRecoverey.RestoreOriginalDns();
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PATH", path);
+            }
+        }
+
         [Fact]
         public void BackupRecordsOwnServersAndAutoForNullOrDefaultsOfIpEnabledAdaptersOnly()
         {
@@ -61,16 +78,7 @@ namespace SebWindowsServiceWCF.Tests
                 {""Description"": ""VPN"", ""IPEnabled"": true, ""DNSServerSearchOrder"": [""127.0.0.2""]},
                 {""Description"": ""USB"", ""IPEnabled"": true, ""DNSServerSearchOrder"": [""127.0.0.3""]}");
             string stubs = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../stubs/bin"));
-            string path = Environment.GetEnvironmentVariable("PATH");
-            Environment.SetEnvironmentVariable("PATH", stubs + Path.PathSeparator + path);
-            try
-            {
-                dnsDisasterRecoverey.RestoreOriginalDns();
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("PATH", path);
-            }
+            RestoreWithPath(stubs + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
 
             Assert.Equal("[\"10.1.1.1\",\"10.1.1.2\"]", Adapter(0)["DNSServerSearchOrder"].ToJsonString());
             Assert.Null(Adapter(1)["DNSServerSearchOrder"]);
@@ -85,16 +93,7 @@ namespace SebWindowsServiceWCF.Tests
         public void RestoreLogsWarningWhenDnsCacheCannotBeFlushed()
         {
             WriteAdapters("");
-            string path = Environment.GetEnvironmentVariable("PATH");
-            Environment.SetEnvironmentVariable("PATH", Path.GetTempPath());
-            try
-            {
-                dnsDisasterRecoverey.RestoreOriginalDns();
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("PATH", path);
-            }
+            RestoreWithPath(Path.GetTempPath());
 
             Assert.Contains("Warning: Could not flush DNS cache - ", File.ReadAllText(logFile));
         }
