@@ -16,10 +16,12 @@ namespace SebWindowsServiceWCF
         /// </summary>
         public static void BackupLocalDns()
         {
-            ManagementObjectSearcher query = new ManagementObjectSearcher("SELECT * FROM Win32_NetworkAdapterConfiguration WHERE IPEnabled = True");
+            using ManagementObjectSearcher query = new ManagementObjectSearcher("SELECT * FROM Win32_NetworkAdapterConfiguration WHERE IPEnabled = True");
+            using ManagementObjectCollection results = query.Get();
 
-            foreach (ManagementObject adapter in query.Get())
+            foreach (ManagementObject result in results)
             {
+                using ManagementObject adapter = result;
                 string adapterName = adapter["Description"].ToString();
                 string[] dnsServers = adapter["DNSServerSearchOrder"] as string[];
 
@@ -46,10 +48,12 @@ namespace SebWindowsServiceWCF
         {
             Logger.Log("Restoring original DNS settings...");
 
-            ManagementObjectSearcher query = new ManagementObjectSearcher("SELECT * FROM Win32_NetworkAdapterConfiguration WHERE IPEnabled = True");
+            using ManagementObjectSearcher query = new ManagementObjectSearcher("SELECT * FROM Win32_NetworkAdapterConfiguration WHERE IPEnabled = True");
+            using ManagementObjectCollection results = query.Get();
 
-            foreach (ManagementObject adapter in query.Get())
+            foreach (ManagementObject result in results)
             {
+                using ManagementObject adapter = result;
                 string adapterName = adapter["Description"].ToString();
 
                 if (!dnsSettings.originalDns.ContainsKey(adapterName))
@@ -67,10 +71,10 @@ namespace SebWindowsServiceWCF
                     if (dns.Length == 1 && dns[0] == "AUTO")
                     {
                       
-                        ManagementBaseObject setDns = adapter.GetMethodParameters("SetDNSServerSearchOrder");
+                        using ManagementBaseObject setDns = adapter.GetMethodParameters("SetDNSServerSearchOrder");
                         // A null search order makes the adapter use DHCP-supplied DNS again.
                         setDns["DNSServerSearchOrder"] = null; 
-                        adapter.InvokeMethod("SetDNSServerSearchOrder", setDns, null);
+                        using ManagementBaseObject output = adapter.InvokeMethod("SetDNSServerSearchOrder", setDns, null);
 
                         Logger.Log($"Restored '{adapterName}' to automatic DNS (DHCP).");
                     }
@@ -83,9 +87,9 @@ namespace SebWindowsServiceWCF
                     else
                     {
                      
-                        ManagementBaseObject setDns = adapter.GetMethodParameters("SetDNSServerSearchOrder");
+                        using ManagementBaseObject setDns = adapter.GetMethodParameters("SetDNSServerSearchOrder");
                         setDns["DNSServerSearchOrder"] = dns;
-                        adapter.InvokeMethod("SetDNSServerSearchOrder", setDns, null);
+                        using ManagementBaseObject output = adapter.InvokeMethod("SetDNSServerSearchOrder", setDns, null);
 
                         Logger.Log($"Restored '{adapterName}' DNS to: {string.Join(", ", dns)}");
                     }
@@ -113,7 +117,8 @@ namespace SebWindowsServiceWCF
                 };
                 // Waits for the service start before flushing, so the flush reaches a running
                 // cache.
-                Process.Start(restartDns).WaitForExit();
+                using Process restartProcess = Process.Start(restartDns);
+                restartProcess.WaitForExit();
 
                 var flushDns = new ProcessStartInfo
                 {
@@ -124,7 +129,8 @@ namespace SebWindowsServiceWCF
                     CreateNoWindow = true,
                     WindowStyle = ProcessWindowStyle.Hidden
                 };
-                Process.Start(flushDns).WaitForExit();
+                using Process flushProcess = Process.Start(flushDns);
+                flushProcess.WaitForExit();
                 Logger.Log("Flushed DNS cache.");
             }
             catch (Exception ex)
