@@ -147,7 +147,7 @@ namespace SebWindowsServiceWCF
             foreach (string entry in dns)
             {
                 string trimmed = entry.Trim();
-                if (!Array.Exists(SebWindowsServiceWCF.dnsSettings.DefaultPublicDns, def => string.Equals(def, trimmed, StringComparison.OrdinalIgnoreCase)))
+                if (!Array.Exists(dnsSettings.DefaultPublicDns, def => string.Equals(def, trimmed, StringComparison.OrdinalIgnoreCase)))
                 {
                     return false;
                 }
